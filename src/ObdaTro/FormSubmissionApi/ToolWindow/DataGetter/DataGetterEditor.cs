@@ -1,0 +1,10 @@
+namespace ObdaTro.FormSubmissionApi.ToolWindow.DataGetter
+{
+    /// <summary>
+    /// Holds no members yet; it is an empty placeholder class.
+    /// </summary>
+    public class DataGetterEditor
+    {
+        
+    }
+}
