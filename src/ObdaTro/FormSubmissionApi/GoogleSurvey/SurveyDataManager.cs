@@ -61,9 +61,7 @@ namespace ObdaTro.FormSubmissionApi.GoogleSurvey
 
                         foreach (string answer in answers)
                         {
-                            // Any non-empty option is flagged as other and only the empty one is
-                            // not, the reverse of how ExtractQuestionType reads an empty option.
-                            bool isOther = !string.IsNullOrEmpty(answer);
+                            bool isOther = string.IsNullOrEmpty(answer);
                             data.Questions[i].Awnsers.Add(new SurveyAwnser(answer, isOther));
                         }
 

@@ -24,7 +24,7 @@ namespace ObdaTro.FormSubmissionApi.SubmissionApi
         {
             using (UnityWebRequest webRequest = UnityWebRequest.Get(_url))
             {
-                await webRequest.SendWebRequest().GetAwaiter();
+                await webRequest.SendWebRequest();
 
                 if (webRequest.result == UnityWebRequest.Result.Success)
                 {
@@ -75,7 +75,7 @@ namespace ObdaTro.FormSubmissionApi.SubmissionApi
             // The response is not inspected, so a failed post is neither reported nor retried.
             using (UnityWebRequest webRequest = UnityWebRequest.Post(_data.Url, form))
             {
-                await webRequest.SendWebRequest().GetAwaiter();
+                await webRequest.SendWebRequest();
             }
         }
     }

@@ -1,0 +1,11 @@
+namespace ObdaTro.FormSubmissionApi.GoogleSurvey
+{
+    public enum QuestionTypes
+    {
+        none,
+        multipleChoice,
+        multipleChoiceOther,
+        checkBoxes,
+        checkBoxesOther
+    }
+}
