@@ -86,6 +86,10 @@ namespace FormsStandIn
                 {
                     body = Page();
                 }
+                else if (context.Request.HttpMethod == "GET" && path == "/")
+                {
+                    body = "<html><body><a href=\"" + ViewFormUrl + "\">" + WebUtility.HtmlEncode(form.Title) + "</a></body></html>";
+                }
                 else if (context.Request.HttpMethod == "POST" && path == formPath + "formResponse")
                 {
                     Record(new StreamReader(context.Request.InputStream).ReadToEnd());
