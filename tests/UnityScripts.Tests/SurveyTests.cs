@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using FormsStandIn;
 using ObdaTro.FormSubmissionApi.GoogleSurvey;
 using ObdaTro.FormSubmissionApi.UIManagersDemo;
@@ -97,10 +98,10 @@ namespace UnityScripts.Tests
     public class PaternCheckerTests
     {
         [Fact]
-        public void NoResponseAddressWithoutAViewformLinkForFacebook()
+        public async Task NoResponseAddressWithoutAViewformLinkForFacebook()
         {
-            Assert.Null(PaternChecker.GetGoogleLink("<meta content=\"https://example.test/forms/viewform?usp=sf_link\">").Result);
-            Assert.Null(PaternChecker.GetGoogleLink("<meta content=\"https://example.test/embed_facebook\">").Result);
+            Assert.Null(await PaternChecker.GetGoogleLink("<meta content=\"https://example.test/forms/viewform?usp=sf_link\">"));
+            Assert.Null(await PaternChecker.GetGoogleLink("<meta content=\"https://example.test/embed_facebook\">"));
         }
 
         [Theory]

@@ -20,12 +20,10 @@ namespace Photon.Realtime
     public class TypedLobby
     {
         public string Name { get; }
-        public LobbyType Type { get; }
 
         public TypedLobby(string name, LobbyType type)
         {
             Name = name;
-            Type = type;
         }
     }
 

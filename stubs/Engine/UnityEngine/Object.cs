@@ -123,13 +123,6 @@ namespace UnityEngine
 
         public bool activeInHierarchy => activeSelf && (transform.parent == null ? inScene : transform.parent.gameObject.activeInHierarchy);
 
-        public T AddComponent<T>() where T : Component
-        {
-            var component = (T)Attach((Component)Activator.CreateInstance(typeof(T), true));
-            PlayerLoop.Awaken(this);
-            return component;
-        }
-
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
         public void SetActive(bool value)
