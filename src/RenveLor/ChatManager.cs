@@ -342,6 +342,14 @@ namespace RenveLor
 
         }
 
+        void OnDestroy()
+        {
+            if (ActiveChat)
+            {
+                chatClient.Disconnect(ChatDisconnectCause.DisconnectByClientLogic);
+            }
+        }
+
         void IChatClientListener.OnConnected()
         {
 
@@ -361,10 +369,11 @@ namespace RenveLor
 
         public void OnPrivateMessage(string sender, object message, string channelName)
         {
-            // With no pending target, the sender is printed in bold. With a pending target, the
-            // "<b>name: </b>" header is already shown: Photon Chat echoes a sent private message
-            // back to its sender, so the body is appended and the target cleared.
-            if (string.IsNullOrEmpty(OtherPlayerName))
+            // A message from another player, or any with no pending target, is printed with its
+            // sender in bold. With a pending target, the "<b>name: </b>" header is already shown:
+            // Photon Chat echoes a sent private message back to its sender, so the body is appended
+            // and the target cleared.
+            if (string.IsNullOrEmpty(OtherPlayerName) || sender != PhotonNetwork.NickName)
             {
                 chatDisplayMessage.text += string.Format("\n\n {0} : {1}</b>", "<b>" + sender, message);
             }

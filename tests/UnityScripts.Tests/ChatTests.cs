@@ -102,6 +102,11 @@ namespace UnityScripts.Tests
             Play.Do("whisper Bob secret");
             Assert.EndsWith("\n<b>" + BobNickname() + " : secret</b>", Messages);
 
+            // A message that arrives while a target is pending keeps its sender and the target.
+            Play.Do("click Bob</color>", "whisper Bob wait", "type MessageInput ok", "click Send");
+            Assert.Contains(": </b>\n\n<b>" + BobNickname() + " : wait</b><b>ok</b>", Messages);
+            Assert.Contains(BobNickname() + " receives privately from " + PhotonNetwork.NickName + ": ok", Play.Log.ToString());
+
             // Sending empty text cancels the target, so the next message goes to the room.
             Play.Do("click Bob</color>", "click Send", "type MessageInput again", "click Send");
             Assert.Contains("No message to send private", Play.Log.ToString());

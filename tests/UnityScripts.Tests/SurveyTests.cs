@@ -95,6 +95,23 @@ namespace UnityScripts.Tests
         }
     }
 
+    public class NoChoiceQuestionTests
+    {
+        [Fact]
+        public void AFormWithNoChoiceQuestionShowsNoPanelAndPostsNothing()
+        {
+            string definition = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(definition, "{ \"id\": \"short\", \"questions\": [ { \"text\": \"Your name?\", \"kind\": \"shortAnswer\" } ] }");
+            using var server = new FormsServer(definition, 0);
+            SceneBuilder.Survey(server.ViewFormUrl);
+            Play.Start();
+            Play.Until(() => UIManager.Instance.currentData != null);
+            Play.Do("wait 0.5");
+            Assert.Empty(server.Responses);
+            Assert.Empty(UIManager.Instance.UiPanels);
+        }
+    }
+
     public class PaternCheckerTests
     {
         [Fact]

@@ -44,7 +44,11 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo
                 _instantiatePrefab.GetComponent<UiParts.UiPanelBase>().Setup(currentData, i);
                 UIManager.Instance.UiPanels.Add(_instantiatePrefab);
             }
-            UIManager.Instance.EnableQuestion(0);
+            // With no panel there is nothing to answer, so nothing is submitted.
+            if (UIManager.Instance.UiPanels.Count > 0)
+            {
+                UIManager.Instance.EnableQuestion(0);
+            }
         }
 
         public void DeleteCurrentUI()
