@@ -20,8 +20,7 @@ namespace RenveLor
     public class ChatManager : MonoBehaviourPunCallbacks, IChatClientListener
     {
         /// <summary>
-        /// Used as the room's MaxPlayers. The chat channel's MaxSubscribers at OnConnected is a
-        /// separate literal 10 and must be kept in step with this by hand.
+        /// Used as the room's MaxPlayers and as the chat channel's MaxSubscribers at OnConnected.
         /// </summary>
         private readonly byte maxPlayersPerRoom = 10;
         private readonly TypedLobby customLobby = new TypedLobby("customLobby", LobbyType.Default);
@@ -140,12 +139,12 @@ namespace RenveLor
             foreach (Player player in PhotonNetwork.PlayerList)
             {
                 AddIndex++;
-                GameObject PlayerListItemGameObject = Instantiate(PlayerListItemPrefab, _ContentNameTransfo.transform.localPosition, Quaternion.identity, _ContentNameTransfo);
+                GameObject PlayerListItemGameObject = Instantiate(PlayerListItemPrefab, _ContentNameTransfo.localPosition, Quaternion.identity, _ContentNameTransfo);
                 PlayerListItemGameObject.GetComponent<PlayerListName>().PlayerName = player.NickName;
                 PlayerListItemGameObject.name = player.ActorNumber.ToString();
                 // For an active prefab, Awake runs inside Instantiate, so instance is the item
                 // just created and SetUp numbers that item.
-                RenveLor.PlayerListName.instance.SetUp(AddIndex);
+                PlayerListName.instance.SetUp(AddIndex);
                 // Only the opening tag is removed, for example "<color=#00FF00>Ann</color>"
                 // becomes "Ann</color>". The closing tag is a TMP tag, so only "Ann" is displayed.
                 if (player.NickName.Contains("<color=#00A6FF>"))
@@ -196,7 +195,7 @@ namespace RenveLor
                 if (otherPlayer.UserId == p.UserId)
                 {
                     AddIndex++;
-                    GameObject PlayerListItemGameObject = Instantiate(PlayerListItemPrefab, _ContentNameTransfo.transform.localPosition, Quaternion.identity, _ContentNameTransfo);
+                    GameObject PlayerListItemGameObject = Instantiate(PlayerListItemPrefab, _ContentNameTransfo.localPosition, Quaternion.identity, _ContentNameTransfo);
                     PlayerListItemGameObject.GetComponent<PlayerListName>().PlayerName = p.NickName;
                     PlayerListItemGameObject.name = otherPlayer.ActorNumber.ToString();
 
@@ -248,7 +247,7 @@ namespace RenveLor
             foreach (Transform child in _ContentNameTransfo)
             {
                 _indexReset++;
-                child.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = _indexReset.ToString() + ".";
+                child.GetChild(0).GetComponent<TextMeshProUGUI>().text = _indexReset.ToString() + ".";
             }
         }
 
@@ -354,7 +353,7 @@ namespace RenveLor
         {
 
             // The channel name equals the room name, matching what SendChatMesagge publishes to.
-            chatClient.Subscribe(PhotonNetwork.CurrentRoom.Name, 0, -1, new ChannelCreationOptions { MaxSubscribers = 10, PublishSubscribers = true });
+            chatClient.Subscribe(PhotonNetwork.CurrentRoom.Name, 0, -1, new ChannelCreationOptions { MaxSubscribers = maxPlayersPerRoom, PublishSubscribers = true });
 
         }
 
