@@ -28,15 +28,15 @@ namespace ObdaTro.FormSubmissionApi.GoogleSurvey
 
             // With no qualifying link chosenString stays empty, this finds nothing and the method
             // returns null.
-            string[] link2 = StringUtility.CheckKeys(chosenString, @"https?://\S+");
+            string[] formLinks = StringUtility.CheckKeys(chosenString, @"https?://\S+");
 
-            if (link2.Length == 0)
+            if (formLinks.Length == 0)
             {
                 Debug.LogError("Failed to retrieve the Google Forms link. Please try again or check the provided link.");
                 return null;
             }
 
-            string structureSource = await WebRequestHandler.DownloadWebPage(link2[0]);
+            string structureSource = await WebRequestHandler.DownloadWebPage(formLinks[0]);
             string[] stringStructureSource = StringUtility.CheckKeys(structureSource, @"https?://\S+");
 
             string matchingLink = "";
@@ -51,8 +51,7 @@ namespace ObdaTro.FormSubmissionApi.GoogleSurvey
                 }
             }
 
-            matchingLink = matchingLink.TrimEnd();
-            return matchingLink;
+            return matchingLink.TrimEnd();
         }
 
         /// <summary>

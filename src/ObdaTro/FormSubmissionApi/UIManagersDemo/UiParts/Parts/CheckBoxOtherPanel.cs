@@ -18,7 +18,7 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
         [SerializeField] private Text text;
 
         List<SurveyAwnser> currentAwnsers = new List<SurveyAwnser>();
-        private List<InputPanel> currentnInputPanels= new List<InputPanel>();
+        private List<InputPanel> currentInputPanels= new List<InputPanel>();
         private int currentIndex;
 
         public override void Setup(SurveyData _data, int _questionIndex)
@@ -41,7 +41,7 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
                     input.GetComponent<InputPanel>().SetUp(i, _questionIndex, this);
                     // Input panels are kept so their toggled text can be read when the answers are
                     // sent.
-                    currentnInputPanels.Add(input.GetComponent<InputPanel>());
+                    currentInputPanels.Add(input.GetComponent<InputPanel>());
                 }
             }
             
@@ -56,13 +56,13 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
         /// </summary>
         public override void SendAwnsers()
         {
-            for (int i = 0; i < currentnInputPanels.Count; i++)
+            for (int i = 0; i < currentInputPanels.Count; i++)
             {
-                if (currentnInputPanels[i].IsToggled)
+                if (currentInputPanels[i].IsToggled)
                 {
                     // This goes through AddAwnser, so an "other" text equal to an already picked
                     // choice removes that pick instead of adding a second copy.
-                    AddAwnser(currentnInputPanels[i].TextField.text, true);
+                    AddAwnser(currentInputPanels[i].TextField.text, true);
                 }
             }
             foreach (var q in currentAwnsers)
@@ -77,19 +77,19 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
         /// </summary>
         public override void AddAwnser(string awnser, bool _isOther)
         {
-            int findPrefab = -1;
+            int foundIndex = -1;
             for (int i = 0; i < currentAwnsers.Count; i++)
             {
                 // Matching is by exact text, so two choices with the same wording count as one.
                 if (currentAwnsers[i].Awnser == awnser)
                 {
-                    findPrefab = i;
+                    foundIndex = i;
                 }
             }
 
-            if (findPrefab != -1)
+            if (foundIndex != -1)
             {
-                currentAwnsers.RemoveAt(findPrefab);
+                currentAwnsers.RemoveAt(foundIndex);
                 return;
             }
 

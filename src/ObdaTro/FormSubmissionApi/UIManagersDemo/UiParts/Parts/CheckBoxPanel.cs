@@ -54,18 +54,18 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
         public override void AddAwnser(string awnser, bool _isOther)
         {
             
-            int findPrefab = -1;
+            int foundIndex = -1;
             for (int i = 0; i < currentAwnsers.Count; i++)
             {
                 if (currentAwnsers[i].Awnser == awnser)
                 {
-                    findPrefab = i;
+                    foundIndex = i;
                 }
             }
 
-            if (findPrefab != -1)
+            if (foundIndex != -1)
             {
-                currentAwnsers.RemoveAt(findPrefab);
+                currentAwnsers.RemoveAt(foundIndex);
                 return;
             }
 

@@ -3,7 +3,6 @@ using ObdaTro.FormSubmissionApi.GoogleSurvey;
 using ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts;
 using UnityEngine;
 using UnityEngine.UI;
-using SurveyData = ObdaTro.FormSubmissionApi.GoogleSurvey.SurveyData;
 
 namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
 {
@@ -20,7 +19,7 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
         [SerializeField] private Text text;
 
         List<SurveyAwnser> currentAwnsers = new List<SurveyAwnser>();
-        private List<InputPanel> currentnInputPanels= new List<InputPanel>();
+        private List<InputPanel> currentInputPanels= new List<InputPanel>();
         private int currentIndex;
         public override void Setup(SurveyData _data, int _questionIndex)
         {
@@ -38,7 +37,7 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
                 {
                     var input = Instantiate(inputPrefab, awnserParent);
                     input.GetComponent<InputPanel>().SetUp(i, _questionIndex, this);
-                    currentnInputPanels.Add(input.GetComponent<InputPanel>());
+                    currentInputPanels.Add(input.GetComponent<InputPanel>());
                 }
             }
             
@@ -53,11 +52,11 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
         public override void SendAwnsers()
         {
             
-            for (int i = 0; i < currentnInputPanels.Count; i++)
+            for (int i = 0; i < currentInputPanels.Count; i++)
             {
-                if (currentnInputPanels[i].IsToggled)
+                if (currentInputPanels[i].IsToggled)
                 {
-                    AddAwnser(currentnInputPanels[i].TextField.text, true);
+                    AddAwnser(currentInputPanels[i].TextField.text, true);
                 }
             }
             // Stores at most one answer; with nothing picked, nothing is stored for this question.
@@ -77,11 +76,11 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo.UiParts.Parts
             }
             
             
-            for (int i = 0; i < currentnInputPanels.Count; i++)
+            for (int i = 0; i < currentInputPanels.Count; i++)
             {
                 // DisableToggle calls InputAwnserd, which clears the list; the new answer is
                 // therefore added only after this loop.
-                currentnInputPanels[i].DisableToggle();
+                currentInputPanels[i].DisableToggle();
             }
 
             currentAwnsers.Add(new SurveyAwnser(awnser, _isOther));
