@@ -60,7 +60,7 @@ namespace ObdaTro.FormSubmissionApi.SubmissionApi
                 {
                     // An "other" answer needs two fields: the typed text under the suffixed key
                     // and the marker value under the plain entry.
-                    if (_data.Questions[i].FilledAwnser[j].IsOther == true)
+                    if (_data.Questions[i].FilledAwnser[j].IsOther)
                     {
                         form.AddField(_data.Questions[i].Entree + entreeAdonOther, _data.Questions[i].FilledAwnser[j].Awnser);
                         form.AddField(_data.Questions[i].Entree, awnserAdonOther);

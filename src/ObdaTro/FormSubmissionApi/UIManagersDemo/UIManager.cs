@@ -15,7 +15,6 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo
         [SerializeField]
         private string url = "https://docs.google.com/forms/d/e/EXAMPLE_FORM_ID/viewform?usp=sf_link";
 
-        [SerializeField]
         public List<GameObject> UiPanels => uiPanels;
         private List<GameObject> uiPanels = new List<GameObject>();
         public static UIManager Instance { get; private set; }

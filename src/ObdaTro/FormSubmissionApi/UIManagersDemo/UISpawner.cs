@@ -57,7 +57,7 @@ namespace ObdaTro.FormSubmissionApi.UIManagersDemo
             // removed.
             for (int i = 0; i < rootSpawn.childCount; i++)
             {
-                Destroy(rootSpawn.GetChild(i).transform.gameObject);
+                Destroy(rootSpawn.GetChild(i).gameObject);
             }
         }
 
