@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace CartoonLocalizationIcons {
 
-    [HelpURLAttribute("https://assetstore.unity.com/packages/slug/225618")]
+    [HelpURL("https://assetstore.unity.com/packages/slug/225618")]
     public class Arrow : MonoBehaviour,IPointerClickHandler  {
         [SerializeField] FlagController flagController;
 

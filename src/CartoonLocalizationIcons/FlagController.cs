@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace CartoonLocalizationIcons {
-    [HelpURLAttribute("https://assetstore.unity.com/packages/slug/225618")]
+    [HelpURL("https://assetstore.unity.com/packages/slug/225618")]
     public class FlagController : MonoBehaviour {
         [SerializeField] Sprite[] sprites;
 
